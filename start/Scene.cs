@@ -180,8 +180,12 @@ public static class Scene {
     return true;
   }
 
+  /// <summary>
+  /// Holds Escape for one frame and lets it go in the next.
+  /// </summary>
   public static void Back () {
     Engine.Frame (0.02f, KeyCode.Escape);
+    Engine.Frame (0.02f);
   }
 
   public static void Wait (float seconds) {
