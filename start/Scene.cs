@@ -127,7 +127,6 @@ public static class Scene {
       var ship = Hidden (Go (name, null));
       var c = ship.AddComponent<CargoShip> ();
       c.space = space;
-      c.spawn = spawner;
       c.SoundUnderwater = underwater;
       c.SoundGudok = gudok;
       c.SoundCargo = loading;
