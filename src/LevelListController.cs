@@ -54,7 +54,7 @@ public class LevelListController : MonoBehaviour {
     float pagerMul = 1.5f;
     float pagerDist = pagerH * pagerMul;
     float pagerW = pager.GetComponent <RectTransform> ().rect.width;
-    GameObject page = GameObject.Instantiate (pageTpl);
+    GameObject page = null;
 
     for (int e = 0; e < game.levelsInfo.Count(); e++) {
       if (e % (ON_PAGE_W*ON_PAGE_H) == 0) {

@@ -183,6 +183,7 @@ public class GameTests {
     Scene.Click ("ToLevels");
     Assert.True (Active ("Levels"));
     Assert.True (Find ("Level", 1).GetComponent<Button> ().enabled);
+    Assert.Equal (4, Engine.Objects ().Count (g => g.name == "Page"));
   }
 
   [Theory]
