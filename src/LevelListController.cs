@@ -37,16 +37,16 @@ public class LevelListController : MonoBehaviour {
     foreach (Transform t in pager.transform) {
       Destroy (t.gameObject);
     }
-	  float wid = view.GetComponent<RectTransform>().rect.height;
-	  float hit = view.GetComponent<RectTransform>().rect.width;
+	  float viewH = view.GetComponent<RectTransform>().rect.height;
+	  float viewW = view.GetComponent<RectTransform>().rect.width;
     // Pages round up; 36 levels at 12 per page give 3 pages, 13 levels would give 2.
-    int pages = (int) Mathf.Ceil (((float) game.levelsInfo.Count()) / ((float) ON_PAGE_W * ON_PAGE_H));
+    int pages = (int) Mathf.Ceil ((float) game.levelsInfo.Count() / (ON_PAGE_W * ON_PAGE_H));
 	  // Content width is one view width short of all pages, so with 3 pages it spans two view
 	  // widths.
-	  float contentWidth = hit * ((float) (pages - 1));
-	  float offset = hit / (float)ON_PAGE_W;
-	  float offsetV = wid / (float)ON_PAGE_H;
-	  content.GetComponent <RectTransform>().sizeDelta = new Vector2 (contentWidth, wid);
+	  float contentWidth = viewW * (pages - 1);
+	  float offset = viewW / ON_PAGE_W;
+	  float offsetV = viewH / ON_PAGE_H;
+	  content.GetComponent <RectTransform>().sizeDelta = new Vector2 (contentWidth, viewH);
 	  content.GetComponent <RectTransform>().anchoredPosition = new Vector2 (0, 0);
 	  content.GetComponent<RectTransform>().offsetMax = new Vector3 (contentWidth, 0);
 	  content.GetComponent<RectTransform>().offsetMin = new Vector3 (0, 0);
@@ -61,11 +61,11 @@ public class LevelListController : MonoBehaviour {
         page = GameObject.Instantiate (pageTpl);
         page.SetActive (true);
         page.transform.SetParent(content.transform);
-        page.GetComponent <RectTransform>().sizeDelta = new Vector2(hit, wid);
+        page.GetComponent <RectTransform>().sizeDelta = new Vector2(viewW, viewH);
         page.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
         // Each page takes one view width; page 1 spans from one to two widths.
-        page.GetComponent<RectTransform>().offsetMax = new Vector3(hit*(e/(ON_PAGE_W*ON_PAGE_H)+1), 0);
-        page.GetComponent<RectTransform>().offsetMin = new Vector3(hit*(e/(ON_PAGE_W*ON_PAGE_H)), 0);
+        page.GetComponent<RectTransform>().offsetMax = new Vector3(viewW*(e/(ON_PAGE_W*ON_PAGE_H)+1), 0);
+        page.GetComponent<RectTransform>().offsetMin = new Vector3(viewW*(e/(ON_PAGE_W*ON_PAGE_H)), 0);
         GameObject pagerObj = GameObject.Instantiate (pagerIcon);
         pagerObj.transform.SetParent(pager.transform);
         pagerObj.SetActive(true);
@@ -73,7 +73,7 @@ public class LevelListController : MonoBehaviour {
         pagerObj.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
         // Centres the row of dots: dot i is shifted by its index times 1.5 heights, less half the
         // total row length, plus half the strip width.
-        float delta = pagerDist * (e/(ON_PAGE_W*ON_PAGE_H)) - (float)pages*pagerDist/2 + (pagerW/2) + (pagerDist - pagerH)/4;
+        float delta = pagerDist * (e/(ON_PAGE_W*ON_PAGE_H)) - pages*pagerDist/2 + (pagerW/2) + (pagerDist - pagerH)/4;
         pagerObj.GetComponent<RectTransform>().offsetMax = new Vector3(delta+pagerDist, pagerH);
         pagerObj.GetComponent<RectTransform>().offsetMin = new Vector3(delta, 0);
       }
@@ -82,7 +82,7 @@ public class LevelListController : MonoBehaviour {
 	    lev.transform.SetParent (page.transform);
       lev.GetComponent <RectTransform>().sizeDelta = new Vector2(offset*1.05f, offsetV*0.95f);
       // Column is the index mod 4 and row comes from index div 4 mod 3, counted down from the top.
-      lev.GetComponent <RectTransform>().anchoredPosition = new Vector2(offset*(e%ON_PAGE_W), wid - offsetV*((e/ON_PAGE_W)%ON_PAGE_H));
+      lev.GetComponent <RectTransform>().anchoredPosition = new Vector2(offset*(e%ON_PAGE_W), viewH - offsetV*((e/ON_PAGE_W)%ON_PAGE_H));
 
 	    // OpenedLevel is a count, so the default of 1 leaves only index 0 playable.
 	    if (game.openedLevel() > e) {
