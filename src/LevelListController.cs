@@ -90,23 +90,23 @@ public class LevelListController : MonoBehaviour {
 				// variable.
 				int ii = e;
 				lev.GetComponent <Button>().onClick.AddListener(() => onClick(ii));
-			  lev.GetComponent <RectTransform>().transform.GetChild (0).GetComponent <Image>().sprite = openedSprite;
-			  lev.GetComponent <RectTransform>().transform.GetChild (1).GetComponent <Image>().enabled = true;
-			  lev.GetComponent <RectTransform>().transform.GetChild (2).GetComponent <Text>().text = "";
+			  lev.transform.GetChild (0).GetComponent <Image>().sprite = openedSprite;
+			  lev.transform.GetChild (1).GetComponent <Image>().enabled = true;
+			  lev.transform.GetChild (2).GetComponent <Text>().text = "";
 		    switch (game.openedLevelStatus (e)) {
-		    case 1 : lev.GetComponent <RectTransform>().transform.GetChild (1).GetComponent <Image>().sprite = star1Sprite; break;
-		    case 2 : lev.GetComponent <RectTransform>().transform.GetChild (1).GetComponent <Image>().sprite = star2Sprite; break;
-		    case 3 : lev.GetComponent <RectTransform>().transform.GetChild (1).GetComponent <Image>().sprite = star3Sprite; break;
+		    case 1 : lev.transform.GetChild (1).GetComponent <Image>().sprite = star1Sprite; break;
+		    case 2 : lev.transform.GetChild (1).GetComponent <Image>().sprite = star2Sprite; break;
+		    case 3 : lev.transform.GetChild (1).GetComponent <Image>().sprite = star3Sprite; break;
 		    // With no stars, the star image is hidden and the level number is shown instead.
-		    default: lev.GetComponent <RectTransform>().transform.GetChild (1).GetComponent <Image>().enabled = false;
-		      lev.GetComponent <RectTransform>().transform.GetChild (2).GetComponent <Text>().text = (e+1).ToString ();
+		    default: lev.transform.GetChild (1).GetComponent <Image>().enabled = false;
+		      lev.transform.GetChild (2).GetComponent <Text>().text = (e+1).ToString ();
 		      break;
 		    }
       } else {
-        lev.GetComponent <RectTransform>().transform.GetChild (0).GetComponent <Image>().sprite = closedSprite;
-        lev.GetComponent <RectTransform>().transform.GetChild (1).GetComponent <Image>().enabled = false;
+        lev.transform.GetChild (0).GetComponent <Image>().sprite = closedSprite;
+        lev.transform.GetChild (1).GetComponent <Image>().enabled = false;
 				lev.GetComponent <Button>().enabled = false;
-				lev.GetComponent <RectTransform>().transform.GetChild (2).GetComponent <Text>().text = "";
+				lev.transform.GetChild (2).GetComponent <Text>().text = "";
       }
 		  lev.SetActive(true);
 	  }
