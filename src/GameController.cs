@@ -62,7 +62,7 @@ public class GameController : MonoBehaviour {
   public float star2proc = 20;
   public float star3proc = 30;
 
-  bool bPres = false;
+  bool backHeld = false;
   bool backPressed = false;
 
   int sAdCnt;
@@ -197,7 +197,7 @@ public class GameController : MonoBehaviour {
       }
     }
     foreach (Transform t in sounds.transform) {
-      t.gameObject.GetComponent<AudioSource>().mute = (GetSound() == 1 ? false : true);
+      t.gameObject.GetComponent<AudioSource>().mute = GetSound() != 1;
     }
   }
 
@@ -245,11 +245,11 @@ public class GameController : MonoBehaviour {
     // Turns the held Escape key into a single-frame press: backPressed is true only on the first
     // frame it is down.
     if (Input.GetKey (KeyCode.Escape)) {
-      if (!bPres) backPressed = true;
+      if (!backHeld) backPressed = true;
       else backPressed = false;
-      bPres = true;
+      backHeld = true;
     } else {
-      bPres = false;
+      backHeld = false;
       backPressed = false;
     }
     switch (gameState)
