@@ -35,7 +35,7 @@ public class CargoList : MonoBehaviour
         for (int i = 0; i < cargoButton.Length; i++)
         {
             //получаем заготовленную кнопку
-            GameObject btn = (GameObject)Instantiate(btnTemplate);
+            GameObject btn = Instantiate(btnTemplate);
             btn.name = "CargoBtn_" + i;
             btn.SetActive(true);
             //назначаем родителя поля
