@@ -9,7 +9,7 @@ public static class Localizator  {
   public static string s (string s) {
     for (int i = 0; i < translations.Length; i++) {
       if (translations[i].code == s) {
-        if (Application.systemLanguage.ToString() == "Russian") return translations[i].val[0];
+        if (Application.systemLanguage == SystemLanguage.Russian) return translations[i].val[0];
         return translations[i].val[1];
       }
     }
