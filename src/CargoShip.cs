@@ -66,7 +66,7 @@ public class CargoShip : MonoBehaviour
         slot++;
         // Only weight strictly above space sinks. Otherwise the hull settles proportionally: 5 of
         // 10 with prosadka 1 lowers it by 0.5.
-        if (loaded > (space))
+        if (loaded > space)
         {
             spawn.NonHarbor();
             SoundUnderwater.Play();
@@ -91,7 +91,7 @@ public class CargoShip : MonoBehaviour
         step = (this.tX - tr.position.x) / 50;
         SoundGudok.Play();
         isAtSea = false;
-        return (loaded);
+        return loaded;
     }//GoToSea
 
     void FixedUpdate()
